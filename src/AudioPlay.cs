@@ -1,0 +1,38 @@
+using UnityEngine;
+
+[RequireComponent(typeof(AudioSource))]
+public class AudioPlay : MonoBehaviour
+{
+	public static AudioPlay Inst;
+    [SerializeField] AudioClip clickClip;
+    [SerializeField] AudioClip rightClip;
+    [SerializeField] AudioClip wrongClip;
+    public AudioSource audio;
+
+    void Awake()
+	{
+		if(Inst == null)
+		{
+			Inst = this;
+			DontDestroyOnLoad(this.gameObject);
+		}
+		else if(Inst!= this)
+		{
+			Destroy(this.gameObject);
+		}
+	}
+
+	void Start() {
+        audio=GetComponent<AudioSource>();
+	}
+	
+    public void PlayClick() {
+        audio.PlayOneShot(clickClip);
+    }
+    public void PlayRight() {
+        audio.PlayOneShot(rightClip);
+    }
+    public void PlayWrong() {
+        audio.PlayOneShot(wrongClip);
+    }
+}
