@@ -151,6 +151,7 @@ public class GameScene : MonoBehaviour
             }
         }
         else {
+            score--;
             copyLst();
             NewLevel();
         }
