@@ -14,7 +14,7 @@ public class Ads : MonoBehaviour
     private string androidAdmobId = "YOUR_ADMOB_INTERSTITIAL_UNIT_ID";
     private string iosAdmobId = string.Empty;
 
-    private InterstitialAd interstial;
+    private InterstitialAd interstitial;
 
     public static Ads Inst;
 
@@ -67,14 +67,14 @@ public class Ads : MonoBehaviour
 
     #region admob ads
     public void RequestInterstitial() {
-        interstial = new InterstitialAd(admobAdsId);
+        interstitial = new InterstitialAd(admobAdsId);
         AdRequest request = new AdRequest.Builder().Build();
-        interstial.LoadAd(request);
+        interstitial.LoadAd(request);
     }
 
     public void ShowInterstitial() {
-        if (interstial.IsLoaded()) {
-            interstial.Show();
+        if (interstitial.IsLoaded()) {
+            interstitial.Show();
         }
     }
     #endregion
