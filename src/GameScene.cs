@@ -124,12 +124,12 @@ public class GameScene : MonoBehaviour
             instOptLst = new List<GameObject>();
             instOptBgLst = new List<GameObject>();
             
-            int optGm = 5;
+            int optCount = 5;
             float dw = 1;
 
-            List<Vector2> posOptLst = GetOptPos(optGm, ref dw);
-            List<string> optLetLst = GenOptLetter(currWord[currIndex].ToString(), optGm);
-            for (int i = 0; i < optGm; i++)
+            List<Vector2> posOptLst = GetOptPos(optCount, ref dw);
+            List<string> optLetLst = GenOptLetter(currWord[currIndex].ToString(), optCount);
+            for (int i = 0; i < optCount; i++)
             {
                 instOptBgLst.Add(InstGO(optBgPrefab, posOptLst[i],dw, 9));
                 instOptLst.Add(InstGO(optPrefab, posOptLst[i], dw, optLetLst[i], 20));
