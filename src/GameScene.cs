@@ -162,9 +162,7 @@ public class GameScene : MonoBehaviour
         pos.y -= designWidth / 2;
         pos= Camera.main.ScreenToWorldPoint(pos);
         instHand = InstGO(handPrefab, pos, designWidth, 100);
-        Tweener tween;
-        tween = instHand.transform.DOScale(new Vector2(2, 2), 0.5f);
-        tween.SetLoops(-1, LoopType.Yoyo);
+        instHand.transform.DOScale(new Vector2(2, 2), 0.5f).SetLoops(-1, LoopType.Yoyo);
     }
 
     List<string> GenOptLetter(string firstLetter, int max)
@@ -208,7 +206,7 @@ public class GameScene : MonoBehaviour
     List<Vector2> GetOptPos(int num, ref float _dw)
     {
         List<Vector2> posLst = new List<Vector2>();
-        float designW = Screen.width / (7);
+        float designW = Screen.width / 7;
         _dw = designW;
         float spacing = (Screen.width- (designW * num)) / (num + 1); 
         float _y = 0.30f *  Screen.height;
@@ -274,14 +272,12 @@ public class GameScene : MonoBehaviour
                             RightChoice(index);
                         }
                         else {
-                            Tweener moveBack = instOptLst[index].transform.DOMove(instLetterLst[currIndex].transform.position, 0.5f).OnComplete(() =>
+                            instOptLst[index].transform.DOMove(instLetterLst[currIndex].transform.position, 0.5f).OnComplete(() =>
                              {
                                  touchAllowed = true;
                                  WrongSound();
-                             });
-                            Tweener rot = instOptLst[index].transform.DOLocalRotate(new Vector3(0, 0, 180), 0.5f);
-                            rot.SetLoops(2, LoopType.Yoyo);
-                            moveBack.SetLoops(2, LoopType.Yoyo);
+                             }).SetLoops(2, LoopType.Yoyo);
+                            instOptLst[index].transform.DOLocalRotate(new Vector3(0, 0, 180), 0.5f).SetLoops(2, LoopType.Yoyo);
                             timeCount-=(int)(0.4f*MAX_TIME);
                         }
                     }
@@ -320,14 +316,14 @@ public class GameScene : MonoBehaviour
     {
         GameObject instGo = instOptLst[index];
         float timeMove = 0.3f;
-        Tweener moveTo = instOptLst[index].transform.DOMove(instLetterLst[currIndex].transform.position, timeMove).OnComplete(() =>
+        instOptLst[index].transform.DOMove(instLetterLst[currIndex].transform.position, timeMove).OnComplete(() =>
         {
             instGo.SetActive(false);
             instLetterLst[currIndex].GetComponentInChildren<TextMeshPro>().text=currWord[currIndex].ToString();
             NextStep();
             RightSound();
         });
-        Tweener rot = instOptLst[index].transform.DOLocalRotate(new Vector3(0, 0, 180), timeMove);
+        instOptLst[index].transform.DOLocalRotate(new Vector3(0, 0, 180), timeMove);
         timeCount = MAX_TIME;
         UpdateText(textTimeCount, timeCount.ToString());
     }
@@ -337,17 +333,12 @@ public class GameScene : MonoBehaviour
         float timeScaleOut = 0.2f;
         for (int i = 0; i < instLetterLst.Count; i++)
         {
-            GameObject instGO = instLetterLst[i];
-
-            ScaleAndRot(instGO, timeScaleOut);
+            ScaleAndRot(instLetterLst[i], timeScaleOut);
         }
         for (int i = 0; i < instOptLst.Count; i++)
         {
-            GameObject instOpt = instOptLst[i];
-            ScaleAndRot(instOpt, timeScaleOut);
-
-            GameObject instOptBg = instOptBgLst[i];
-            ScaleAndRot(instOptBg, timeScaleOut);
+            ScaleAndRot(instOptLst[i], timeScaleOut);
+            ScaleAndRot(instOptBgLst[i], timeScaleOut);
         }
         instLetterLst.Clear();
         instOptLst.Clear();
@@ -356,12 +347,11 @@ public class GameScene : MonoBehaviour
         Vector2 posThumb = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width / 2f, Screen.height / 2f));
         GameObject instThumb = InstGO(thumbPrefab, posThumb, designWidth, 20);
         
-        Tweener scaleThumb = instThumb.transform.DOScale(new Vector2(2, 2), timeScaleOut*2).OnComplete(() =>
+        instThumb.transform.DOScale(new Vector2(2, 2), timeScaleOut*2).OnComplete(() =>
         {
             Destroy(instThumb);
             NewLevel();
-        });
-        scaleThumb.SetLoops(4, LoopType.Yoyo);
+        }).SetLoops(4, LoopType.Yoyo);
     }
 
     void ScaleAndRot(GameObject inst,float time) {
@@ -393,7 +383,7 @@ public class GameScene : MonoBehaviour
 
     GameObject InstGO(GameObject _go, Vector2 pos, float dw, int zOrder) {
         GameObject instGO = Instantiate(_go, pos, Quaternion.identity);
-        float scaleXY = (float)dw / instGO.GetComponent<SpriteRenderer>().sprite.rect.width;
+        float scaleXY = dw / instGO.GetComponent<SpriteRenderer>().sprite.rect.width;
         instGO.transform.localScale = new Vector2(scaleXY, scaleXY);
         instGO.GetComponent<SpriteRenderer>().sortingOrder = zOrder;
 

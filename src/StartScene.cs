@@ -24,9 +24,7 @@ public class StartScene : MonoBehaviour
         scaleXY *= Screen.width / 750f;
         instTitle.transform.localScale = new Vector2(scaleXY, scaleXY);
 
-        Tweener fade;
-        fade=instTitle.GetComponent<SpriteRenderer>().DOFade(0.05f, 2.5f);
-        fade.SetLoops(-1, LoopType.Yoyo);
+        instTitle.GetComponent<SpriteRenderer>().DOFade(0.05f, 2.5f).SetLoops(-1, LoopType.Yoyo);
     }
 
     public void BtnPlay()
